@@ -1,13 +1,8 @@
 using UnityEngine;
 
-public class BaseMeleeEnemy : MonoBehaviour
+public class BaseMeleeEnemy : BaseEnemy
 {
     private void Start()
-    {
-        
-    }
-
-    private void Update()
     {
         
     }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 //setup portals - looking at rt - global positions
-public class PortalScript : MonoBehaviour
+public partial class PortalScript : MonoBehaviour
 {
     public Camera portalCamera;
     public Renderer renderPlane;
@@ -11,19 +11,11 @@ public class PortalScript : MonoBehaviour
     [SerializeField]
     Shader screenCutoutShader;
 
-    public PortalScript otherPortal;
-
     int lastScreenWidth;
     int lastScreenHeight;
 
     bool cameraLinked;
     Material renderTextureMaterial;
-
-    void Start()
-    {
-        renderTextureMaterial = new Material(screenCutoutShader);
-        renderPlane.material = renderTextureMaterial;
-    }
 
     void Update() 
     {
@@ -187,12 +179,6 @@ public class PortalScript : MonoBehaviour
         {
             otherPortal = portal;
         }
-    }
-
-    //if the portal is linked - works
-    public bool IsOpen()
-    {
-        return otherPortal != null;
     }
 
     void SetUnlinked()

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PortalScript : MonoBehaviour
+public partial class PortalScript : MonoBehaviour
 {
 
     [SerializeField]
@@ -22,11 +22,13 @@ public class PortalScript : MonoBehaviour
     private void Start()
     {
         screenMat = GetComponentInChildren<MeshRenderer>().material;
+        renderTextureMaterial = new Material(screenCutoutShader);
+        renderPlane.material = renderTextureMaterial;
     }
 
     public bool IsOpen()
     {
-        return open;
+        return open && otherPortal != null;
     }
 
     public void SetOpen(bool x)
@@ -49,9 +51,9 @@ public class PortalScript : MonoBehaviour
             if(rb.drag != rb.drag/2) { rb.drag /= 2;  }
            
         }
-        Vector3 position = otherPortal.ConvertPosition(rb.gameObject.transform.position);
-        Vector3 velocity = otherPortal.ConvertVelocity(rb.velocity);
-        Quaternion rotation = otherPortal.ConvertRotation(rb.gameObject.transform.rotation);
+        Vector3 position = ConvertPosition(rb.gameObject.transform.position);
+        Vector3 velocity = ConvertVector(rb.velocity);
+        Quaternion rotation = ConvertRotation(rb.gameObject.transform.rotation);
 
         rb.gameObject.transform.position = position;
         
@@ -68,24 +70,6 @@ public class PortalScript : MonoBehaviour
 
     }
 
-    public Vector3 ConvertPosition(Vector3 posInh)
-    {
-
-        localSpawn = transform.InverseTransformPoint(posInh);
-
-        return otherPortal.transform.TransformPoint(localSpawn);
-
-    }
-
-    public Vector3 ConvertVector(Vector3 vecInh)
-    {
-
-        localSpawn = transform.InverseTransformVector(vecInh);
-
-        return otherPortal.transform.TransformVector(localSpawn);
-
-    }
-
     public Vector3 ConvertVelocity(Vector3 velInh)
     {
          
@@ -93,16 +77,6 @@ public class PortalScript : MonoBehaviour
                   
         return otherPortal.transform.TransformDirection(localSpawn);
 
-    }
-
-    public Quaternion ConvertRotation(Quaternion rotInh)
-    {
-
-        quat = Quaternion.Inverse(transform.rotation) * rotInh;
-       
-
-        return otherPortal.transform.rotation * quat;
-        
     }
 
     public void SetRespawn(bool value)

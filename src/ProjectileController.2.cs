@@ -1,31 +1,12 @@
 using UnityEngine;
 
 //to fly then stick and fall
-public abstract class ProjectileController : MonoBehaviour
+public abstract partial class ProjectileController : MonoBehaviour
 {
-    protected Rigidbody rb;
-    
-    [SerializeField]
-    protected float damage;
     [SerializeField]
     protected float speed;
     [SerializeField]
     protected AudioClip shootSound;
-    protected AudioSource source;
-
-
-    protected bool inGround = false;
- 
-
-    // Start is called before the first frame update
-    protected virtual void Start()
-    {
-        //set values for teh bullet
-        source = GetComponent<AudioSource>();
-        rb = GetComponent<Rigidbody>();        
-        rb.AddForce(transform.forward * speed, ForceMode.Impulse);
-        source.PlayOneShot(shootSound);
-    }
 
     void LateUpdate()
     {
@@ -42,9 +23,5 @@ public abstract class ProjectileController : MonoBehaviour
         }
 
     }
-
-    protected virtual void OnTriggerEnter(Collider other)
-    {
-    }   
 
 }

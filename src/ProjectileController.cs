@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ProjectileController : MonoBehaviour
+public partial class ProjectileController : MonoBehaviour
 {
 
     Vector3 m_EndPosition;
@@ -66,6 +66,8 @@ public class ProjectileController : MonoBehaviour
         rb = GetComponent<Rigidbody>();
         source = GetComponent<AudioSource>();
         lastPos = transform.position;
+        rb.AddForce(transform.forward * speed, ForceMode.Impulse);
+        source.PlayOneShot(shootSound);
     }
     protected virtual void OnTriggerEnter(Collider other)
     {

@@ -1,0 +1,7 @@
+//what a pickup gives the player
+public enum PickupType
+{
+    weapon,
+    health,
+    ammo
+}

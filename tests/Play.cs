@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// each test starts the example as the program does, then types its commands and reads what it prints
+public abstract class Play
+{
+    readonly StringWriter output = new StringWriter();
+
+    protected Play()
+    {
+        Console.SetOut(output);
+        UnityEngine.Random.InitState(7);
+        Game.Start();
+    }
+
+    protected void Do(params string[] lines)
+    {
+        foreach (string line in lines) Game.Command(line);
+    }
+
+    protected string Log => output.ToString();
+    protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+    protected static string Text(string name) => Find<TextMeshProUGUI>(name).text;
+    protected static Transform Player => GameObject.Find("Player").transform;
+
+    // the arena with wave spawning paused, for jobs that need no enemies
+    protected void Arena()
+    {
+        Do("click Arena");
+        Find<GameSystem>("GameController").PauseEnemySpawning(true);
+    }
+}
