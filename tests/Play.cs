@@ -24,14 +24,16 @@ public abstract class Play
     }
 
     protected string Log => output.ToString();
+    protected int Count(string line) => Log.Split(line).Length - 1;
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
     protected static string Text(string name) => Find<TextMeshProUGUI>(name).text;
     protected static Transform Player => GameObject.Find("Player").transform;
+    protected static float Facing => Mathf.Atan2(Player.forward.x, Player.forward.z) * Mathf.Rad2Deg;
 
     // the arena with wave spawning paused, for jobs that need no enemies
     protected void Arena()
     {
-        Do("click Arena");
+        Do("click Arena", "wait 0.02");
         Find<GameSystem>("GameController").PauseEnemySpawning(true);
     }
 }
