@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +32,16 @@ public abstract class Play
     protected static string Text(string name) => Find<TextMeshProUGUI>(name).text;
     protected static Transform Player => GameObject.Find("Player").transform;
     protected static float Facing => Mathf.Atan2(Player.forward.x, Player.forward.z) * Mathf.Rad2Deg;
+
+    protected static int Live(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
+
+    // an enemy from the wave system's own prefabs, placed as its spawners do
+    protected static BaseEnemy Spawn(int prefab, Vector3 position)
+    {
+        GameSystem system = Find<GameSystem>("GameController");
+        GameObject[] prefabs = (GameObject[])typeof(GameSystem).GetField("enemyPrefabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(system);
+        return Object.Instantiate(prefabs[prefab], position, Quaternion.identity).GetComponent<BaseEnemy>();
+    }
 
     // the arena with wave spawning paused, for jobs that need no enemies
     protected void Arena()
