@@ -126,7 +126,9 @@ public class EnemyController : MonoBehaviour
         float randomX = Random.Range(-wanderRange, wanderRange);
         destination = new Vector3(transform.position.x + randomX, transform.position.y + 2.5f, transform.position.z + randomZ);
 
-        if (Physics.Raycast(destination, -transform.up, 5f, groundLayer)) { 
+        if (Physics.Raycast(destination, -transform.up, out RaycastHit hit, 5f, groundLayer)) { 
+            destination = hit.point;
+            SetDestination(destination);
             destinationSet = true;
             Debug.Log("new valid destination found!");
         }
