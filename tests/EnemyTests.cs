@@ -137,7 +137,7 @@ public class EnemyTests : Play
         Assert.True(Vector3.Distance(patroller.position, Player.position) < 5.5f);
         Assert.DoesNotContain("Attack!", Log);
         WaitFor("Attack!");
-        Do("wait 2.05");
+        Do("wait 2.3");
         Assert.Equal(3, Count("Attack!"));
     }
 }

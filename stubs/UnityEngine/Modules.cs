@@ -296,17 +296,23 @@ namespace UnityEngine.InputSystem
             InputSystem.actions.Remove(this);
             enabled = false;
             current = Vector2.zero;
-            if (was) canceled?.Invoke(new CallbackContext { action = this });
+            if (was) Fire(canceled);
         }
 
         internal void Update()
         {
             Vector2 old = current;
             current = Read();
-            var context = new CallbackContext { action = this };
-            if (!Actuated(old) && Actuated(current)) { started?.Invoke(context); performed?.Invoke(context); }
-            else if (Actuated(old) && !Actuated(current)) canceled?.Invoke(context);
-            else if (type == InputActionType.Value && Actuated(current) && current != old) performed?.Invoke(context);
+            if (!Actuated(old) && Actuated(current)) { Fire(started); Fire(performed); }
+            else if (Actuated(old) && !Actuated(current)) Fire(canceled);
+            else if (type == InputActionType.Value && Actuated(current) && current != old) Fire(performed);
+        }
+
+        // an exception in a callback is logged, as the input system does
+        void Fire(Action<CallbackContext> callback)
+        {
+            try { callback?.Invoke(new CallbackContext { action = this }); }
+            catch (Exception e) { Debug.Log("Exception in " + name + " callback: " + e.Message); }
         }
     }
 
