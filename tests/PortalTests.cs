@@ -79,6 +79,12 @@ public class PortalTests : Play
         Assert.Null(GameObject.Find("BulletHole(Clone)"));
         Do("move w 2.2");
         Assert.True(Player.position.z > 10.5f);
+
+        Player.position = new Vector3(0, 1, 18);
+        Spawn(1, new Vector3(0, 0, 4));
+        Do("wait 3");
+        Assert.Contains("sound: bow", Log);
+        Assert.DoesNotContain("hittin portal", Log);
         Assert.DoesNotContain("Exception", Log);
     }
 }
