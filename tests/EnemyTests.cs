@@ -107,8 +107,11 @@ public class EnemyTests : Play
                 Do("wait 0.02");
                 Assert.Equal((total - kills).ToString(), Text("Remaining"));
             }
+            Do("wait 2.9");
+            Assert.DoesNotContain(wave == 1 ? "Wave 2 starting!" : "Game won!", Log);
             Assert.Null(GameObject.Find("WinScreen"));
-            Do("wait 3.1");
+            Do("wait 0.2");
+            Assert.Contains(wave == 1 ? "Wave 2 starting!" : "Game won!", Log);
         }
         Assert.Contains("Spawned new enemy! | Total:3/3", Log);
         Assert.DoesNotContain("Total:4", Log);

@@ -48,7 +48,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => parameters[id] = value;
         public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out object v) && (bool)v;
-        public float GetFloat(string name) => parameters.TryGetValue(StringToHash(name), out object v) ? (float)v : 0;
     }
 
     public class AudioClip : Object { }

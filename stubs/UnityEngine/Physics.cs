@@ -52,7 +52,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1, drag;
-        public bool useGravity = true, isKinematic, detectCollisions = true;
+        public bool useGravity = true, detectCollisions = true;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -142,7 +142,6 @@ namespace UnityEngine
             List<Collider> colliders = Colliders().ToList();
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
             {
-                if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
                 rb.velocity *= Mathf.Max(0, 1 - rb.drag * dt);
                 rb.transform.position += rb.velocity * dt;
