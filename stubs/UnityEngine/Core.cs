@@ -94,11 +94,7 @@ namespace UnityEngine
         // sends a message to every script on this object, with the argument where the method takes one
         public void SendMessage(string methodName, object value = null)
         {
-            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
-            {
-                MethodInfo m = Engine.Message(b.GetType(), methodName);
-                if (m != null) Engine.Call(b, m, m.GetParameters().Length == 1 ? new[] { value } : null);
-            }
+            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList()) Engine.Send(b, methodName, value);
         }
     }
 
@@ -127,7 +123,7 @@ namespace UnityEngine
                 m_Enabled = value;
                 if (this is MonoBehaviour b && b.awake && gameObject.activeInHierarchy)
                 {
-                    if (value) Engine.Send(b, "OnEnable"); else Engine.Disable(b);
+                    Engine.Send(b, value ? "OnEnable" : "OnDisable");
                 }
             }
         }
@@ -336,18 +332,13 @@ namespace UnityEngine
             if (b.enabled && b.gameObject.activeInHierarchy) Send(b, "OnEnable");
         }
 
-        internal static void Disable(MonoBehaviour b)
-        {
-            Send(b, "OnDisable");
-        }
-
         // runs Awake/OnEnable or OnDisable through the active part of a hierarchy
         internal static void Activate(GameObject g, bool on)
         {
             foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
             {
                 if (on) Wake(b);
-                else if (b.awake) { b.coroutines.Clear(); if (b.enabled) Disable(b); }
+                else if (b.awake) { b.coroutines.Clear(); if (b.enabled) Send(b, "OnDisable"); }
             }
             foreach (Transform child in g.transform.children.ToList())
                 if (child.gameObject.active) Activate(child.gameObject, on);
@@ -426,13 +417,12 @@ namespace UnityEngine
             float dt = Time.fixedDeltaTime * Time.timeScale;
             frame++;
             RunStarts();
+            Time.deltaTime = dt;
             if (Time.timeScale > 0)
             {
-                Time.deltaTime = dt;
                 Each("FixedUpdate");
                 Physics.Step(dt);
             }
-            Time.deltaTime = dt;
             Time.time += dt;
             RunStarts();
             Each("Update");
@@ -475,7 +465,7 @@ namespace UnityEngine
             }
             else if (o is Component c)
             {
-                if (c is MonoBehaviour b && b.awake && b.enabled && c.gameObject.activeInHierarchy) Disable(b);
+                if (c is MonoBehaviour b && b.awake && b.enabled && c.gameObject.activeInHierarchy) Send(b, "OnDisable");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
