@@ -5,11 +5,6 @@ using Xunit;
 
 public class EnemyTests : Play
 {
-    void WaitFor(string line)
-    {
-        for (int i = 0; i < 500 && !Log.Contains(line); i++) Do("wait 0.02");
-    }
-
     [Fact]
     public void MeleeEnemyRunsInHitsOncePerAttackThenWalksForAggroPause()
     {

@@ -28,6 +28,12 @@ public abstract class Play
 
     protected string Log => output.ToString();
     protected int Count(string line) => Log.Split(line).Length - 1;
+
+    // runs frames until the line is printed, for at most 10 s
+    protected void WaitFor(string line)
+    {
+        for (int i = 0; i < 500 && !Log.Contains(line); i++) Do("wait 0.02");
+    }
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
     protected static string Text(string name) => Find<TextMeshProUGUI>(name).text;
     protected static Transform Player => GameObject.Find("Player").transform;

@@ -28,7 +28,7 @@ public class PortalTests : Play
 
         Player.position = new Vector3(0, 1, 18);
         Spawn(1, new Vector3(0, 0, 4));
-        for (int i = 0; i < 200 && !Log.Contains("hittin portal"); i++) Do("wait 0.02");
+        WaitFor("hittin portal");
         Transform arrow = GameObject.Find("ArrowProjectile(Clone)").transform;
         Assert.True(arrow.position.x > 15);
         Assert.True(arrow.GetComponent<Rigidbody>().velocity.x > 30);

@@ -169,7 +169,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => coroutines.Remove(routine);
 
         public void Invoke(string methodName, float time)
-            => Engine.After(time, this, () => Engine.Call(this, Engine.Methods(GetType()).First(m => m.Name == methodName), null));
+            => Engine.After(time, this, () => Engine.Send(this, methodName));
     }
 
     public class Transform : Component
@@ -313,11 +313,10 @@ namespace UnityEngine
         }
 
         // an exception in a message is logged, not fatal, as in unity
-        internal static object Call(MonoBehaviour b, MethodInfo m, object[] args)
+        internal static void Call(MonoBehaviour b, MethodInfo m, object[] args)
         {
-            try { return m.Invoke(b, args); }
+            try { m.Invoke(b, args); }
             catch (TargetInvocationException e) { Debug.Log("Exception in " + b.GetType().Name + "." + m.Name + ": " + e.InnerException.Message + e.InnerException.StackTrace.Split('\n')[0]); }
-            return null;
         }
 
         internal static void Send(MonoBehaviour b, string name, object arg = null)
@@ -397,18 +396,19 @@ namespace UnityEngine
             return value;
         }
 
+        // the scripts in play, each checked as it comes since earlier ones may change the scene
+        static IEnumerable<MonoBehaviour> Behaviours()
+            => objects.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList())
+                .Where(b => !b.destroyed && b.gameObject.activeInHierarchy);
+
         static void Each(string message)
         {
-            foreach (GameObject g in objects.ToList())
-                foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-                    if (b.started && b.enabled && !b.destroyed && g.activeInHierarchy) Send(b, message);
+            foreach (MonoBehaviour b in Behaviours().Where(b => b.started && b.enabled)) Send(b, message);
         }
 
         static void RunStarts()
         {
-            foreach (GameObject g in objects.ToList())
-                foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-                    if (!b.started && b.awake && b.enabled && !b.destroyed && g.activeInHierarchy) { b.started = true; Send(b, "Start"); }
+            foreach (MonoBehaviour b in Behaviours().Where(b => !b.started && b.awake && b.enabled)) { b.started = true; Send(b, "Start"); }
         }
 
         // one frame of fixed length: FixedUpdate, physics, Update, coroutines and timers, LateUpdate, then destruction and scene loads
@@ -427,10 +427,9 @@ namespace UnityEngine
             RunStarts();
             Each("Update");
             AI.NavMeshAgent.Step(dt);
-            foreach (GameObject g in objects.ToList())
-                foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-                    foreach (Coroutine c in b.coroutines.ToList())
-                        if (c.waitFrame <= frame && c.waitUntil <= Time.time + 1e-4f && b.coroutines.Contains(c)) Advance(b, c);
+            foreach (MonoBehaviour b in Behaviours())
+                foreach (Coroutine c in b.coroutines.ToList())
+                    if (c.waitFrame <= frame && c.waitUntil <= Time.time + 1e-4f && b.coroutines.Contains(c)) Advance(b, c);
             foreach (var timer in timers.Where(t => t.due <= Time.time + 1e-4f).ToList())
             {
                 timers.Remove(timer);
