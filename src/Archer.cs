@@ -134,7 +134,7 @@ public class Archer : BaseEnemy
             if (extent > 20)
             {
                 GetStance();
-                extent = 2;
+                return;
             }
         }
 

@@ -105,7 +105,7 @@ public class EnemyController : MonoBehaviour
             ChooseNextDestination();
         }
 
-        if (DistanceFrom(destination) < 0.5)
+        if (!waiting && DistanceFrom(destination) < 0.5)
         {
             destinationSet = false;
             waiting = true;

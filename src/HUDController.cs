@@ -72,7 +72,7 @@ public class HUDController : MonoBehaviour
 
     public void PauseMenu()
     {
-        if(!deathScreen.activeSelf) //prevent trying to pause after dying
+        if(!deathScreen.activeSelf && !winScreen.activeSelf) //prevent trying to pause after dying or winning
         {
             print("pausing");
             if(pauseMenu.activeSelf)

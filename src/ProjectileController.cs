@@ -34,14 +34,15 @@ public partial class ProjectileController : MonoBehaviour
         if (inGround == false)
         {
 
-            currentDistance = Vector3.Distance(lastPos, transform.position);
+            float stepDistance = Vector3.Distance(lastPos, transform.position);
+            currentDistance += stepDistance;
 
             bool wasHit;
 
             for (int i = 0; i < 10; i++)
             {
 
-                wasHit = Physics.Raycast(Vector3.Lerp(lastPos, transform.position, 0.1f * (float)i), transform.forward, out hit, currentDistance / 10);
+                wasHit = Physics.Raycast(Vector3.Lerp(lastPos, transform.position, 0.1f * (float)i), transform.forward, out hit, stepDistance / 10);
 
                 if (wasHit && hit.transform.root != transform)
                 {

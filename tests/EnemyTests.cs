@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
@@ -75,6 +76,20 @@ public class EnemyTests : Play
         Vector3 stuck = arrow.transform.position;
         Do("wait 1");
         Assert.Equal(stuck, arrow.transform.position);
+
+        // the player off the navmesh: the game runs on; an arrow that misses is gone past its range
+        Player.position = new Vector3(100, 1, 0);
+        Thread frames = new Thread(() => Do("wait 2")) { IsBackground = true };
+        frames.Start();
+        Assert.True(frames.Join(10000));
+        ArrowController[] before = Object.FindObjectsOfType<ArrowController>();
+        archer.transform.rotation = Quaternion.Euler(-45, 0, 0);
+        ((Archer)archer).ShootArrow();
+        ArrowController missed = Object.FindObjectsOfType<ArrowController>().Except(before).Single();
+        Do("wait 3");
+        Assert.True(missed.transform.position.y > 30);
+        Do("wait 0.5");
+        Assert.False(missed);
     }
 
     [Fact]
@@ -112,6 +127,9 @@ public class EnemyTests : Play
         Assert.DoesNotContain("Total:4", Log);
         Assert.True(GameObject.Find("WinScreen").activeSelf);
         Assert.Equal(0f, Time.timeScale);
+        Do("press escape", "release escape", "press escape", "release escape");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Null(GameObject.Find("ActiveScreen"));
     }
 
     [Fact]
@@ -129,6 +147,14 @@ public class EnemyTests : Play
         }
         Assert.True(Vector3.Distance(start, last) > 0.5f);
         Assert.InRange(still, 5, 70);
+        // each later wait lasts at least waitAroundMin (1 s), less the last steps into the point
+        for (int i = 0, run = 0; i < 600; i++)
+        {
+            Do("wait 0.02");
+            if (patroller.position == last) run++;
+            else { Assert.True(run == 0 || run > 30, run + " frames"); run = 0; }
+            last = patroller.position;
+        }
 
         patroller.position = Player.position + new Vector3(0, -1, 6);
         Do("wait 1");
