@@ -61,7 +61,7 @@ public class Archer : BaseEnemy
         {
             float dist = Vector3.Distance(player.transform.position, transform.position);
 
-            bool inSight = Physics.Linecast(arrowSpawn.position, player.transform.position, out RaycastHit hit, (int)playerMask) && hit.transform.root.name == "Player";
+            bool inSight = Physics.Linecast(arrowSpawn.position, player.transform.position, out RaycastHit hit, playerMask) && hit.transform.root.name == "Player";
 
             if (inSight)
             {

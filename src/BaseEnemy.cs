@@ -96,7 +96,7 @@ public abstract class BaseEnemy : MonoBehaviour
 
             float dist = Vector3.Distance(player.transform.position, transform.position);
 
-            bool inSight = Physics.Linecast(transform.position, player.transform.position, (int)playerMask);
+            bool inSight = Physics.Linecast(transform.position, player.transform.position, playerMask);
 
             if (inSight && currSpeed == runSpeed && dist < runningAttacks[0].range && !attacking)
             {

@@ -38,7 +38,7 @@ public abstract class BaseRaycastWeapon : BaseWeapon
             player.AddExternal(direction * -recoilForce,false);
         }
 
-        if (Physics.Raycast(fpsCam.transform.position, direction, out RaycastHit hit, range, (int)shootable | 134217728))
+        if (Physics.Raycast(fpsCam.transform.position, direction, out RaycastHit hit, range, shootable | 134217728))
         {
             bool impactDone = true;
             float distanceTraveled = 0;
@@ -54,7 +54,7 @@ public abstract class BaseRaycastWeapon : BaseWeapon
                     portalUses++;
                     distanceTraveled += hit.distance;
                     lastDir = portal.otherPortal.ConvertVector(lastDir);
-                    if (!Physics.Raycast(portal.otherPortal.ConvertPosition(hit.point), lastDir, out hit, range - distanceTraveled, (int)shootable | 134217728))
+                    if (!Physics.Raycast(portal.otherPortal.ConvertPosition(hit.point), lastDir, out hit, range - distanceTraveled, shootable | 134217728))
                     {
                         impactDone = false; break;
                     }

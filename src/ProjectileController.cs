@@ -42,7 +42,7 @@ public partial class ProjectileController : MonoBehaviour
             for (int i = 0; i < 10; i++)
             {
 
-                wasHit = Physics.Raycast(Vector3.Lerp(lastPos, transform.position, 0.1f * (float)i), transform.forward, out hit, stepDistance / 10);
+                wasHit = Physics.Raycast(Vector3.Lerp(lastPos, transform.position, 0.1f * i), transform.forward, out hit, stepDistance / 10);
 
                 if (wasHit && hit.transform.root != transform)
                 {
