@@ -75,7 +75,7 @@ public class Archer : BaseEnemy
                 {
                     anim.SetBool("Idle", false);
                     anim.SetBool("Moving", false);
-                    enemy.destination = transform.position;
+                    agent.destination = transform.position;
                     anim.SetTrigger("Shoot");
                     canShoot = false;
                     StartCoroutine("ShootingDelay");
@@ -102,7 +102,7 @@ public class Archer : BaseEnemy
 
     bool DestinationReached()
     {
-        if (Vector3.Distance(transform.position, enemy.destination) < 0.1)
+        if (Vector3.Distance(transform.position, agent.destination) < 0.1)
         {
             return true;
         }
@@ -138,7 +138,7 @@ public class Archer : BaseEnemy
             }
         }
 
-        enemy.destination = hit.position;
+        agent.destination = hit.position;
     }
 
     IEnumerator ShootingDelay()

@@ -25,7 +25,7 @@ public abstract class BaseEnemy : MonoBehaviour
     [SerializeField]
     protected GameObject[] deactivate;
     protected GameObject player;
-    protected NavMeshAgent enemy;
+    protected NavMeshAgent agent;
     public Animator anim;
 
     bool attackHit;
@@ -72,7 +72,7 @@ public abstract class BaseEnemy : MonoBehaviour
     {
         player = GameObject.Find("Player");
         anim = GetComponentInChildren<Animator>();
-        enemy = GetComponent<NavMeshAgent>();
+        agent = GetComponent<NavMeshAgent>();
         aSource = GetComponent<AudioSource>();
 
         currHP = maxHP;
@@ -109,7 +109,7 @@ public abstract class BaseEnemy : MonoBehaviour
                 print("static attack");
                 StartCoroutine("Attack", staticAttacks[0]);
             }
-            enemy.destination = player.transform.position;
+            agent.destination = player.transform.position;
         }
     }
 
@@ -120,7 +120,7 @@ public abstract class BaseEnemy : MonoBehaviour
 
     void setSpeed(float speed)
     {
-        enemy.speed = speed;
+        agent.speed = speed;
         anim.SetFloat(speedHash, speed);
         currSpeed = speed;
     }
@@ -168,7 +168,7 @@ public abstract class BaseEnemy : MonoBehaviour
             aSource.PlayOneShot(deathSound);
         }
         anim.SetTrigger("die");
-        enemy.isStopped = true;
+        agent.isStopped = true;
         enemyCollider.enabled = false;
 
         if(gibtreshold <= 0)
