@@ -49,7 +49,7 @@ public abstract class Play
         return Object.Instantiate(prefabs[prefab], position, Quaternion.identity).GetComponent<BaseEnemy>();
     }
 
-    // the arena with wave spawning paused, for jobs that need no enemies
+    // the arena with wave spawning paused, for tests that need no enemies
     protected void Arena()
     {
         Do("click Arena", "wait 0.02");
